@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MainMenuExit : ButtonBase
+{
+	protected override void ExecuteButtonAction() 
+	{
+		Application.Quit();
+	}
+}
