@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using BuildScene;
+using static BuildScene;
 
 /// <summary>
 /// Drives one enemy or obstacle craft: thrust, shield, health bar, and bursting into pooled chunks

@@ -1,5 +1,5 @@
 using UnityEngine;
-using BuildScene;
+using static BuildScene;
 
 public class EntityPropelled : MonoBehaviour
 {

@@ -19,8 +19,8 @@ public class RocketPartHeat : RocketPartBase {
     private void Update()
     {
         // Set settings of the effect
-        bool fastVelocity = ay.GetComponent<Rigidbody>().velocity.magnitude > ay.speedScope.max;
-        bool inFrontOf = Vector3.Dot(ay.GetComponent<Rigidbody>().velocity.normalized, ay.transform.up) > 0.8f;
+        bool fastVelocity = rocket.GetComponent<Rigidbody>().velocity.magnitude > rocket.speedScope.max;
+        bool inFrontOf = Vector3.Dot(rocket.GetComponent<Rigidbody>().velocity.normalized, rocket.transform.up) > 0.8f;
         if (fastVelocity && inFrontOf)
         {
             // Heat rises at 0.1 per second and is capped at 0.5, so reaching the cap from zero

@@ -37,11 +37,11 @@ public class RocketPartMagnet : RocketPartBase
     {
         if (!enabled)
             return;
-        if (other.name.Equals("AmmoBox") && !ay.IsAmmoAvailable())
+        if (other.name.Equals("AmmoBox") && !rocket.IsAmmoAvailable())
             return;
-        if (other.name.Equals("Nitro") && !ay.IsNitroAvailable())
+        if (other.name.Equals("Nitro") && !rocket.IsNitroAvailable())
             return;
-        if (other.name.Equals("Fuel") && !ay.IsFuelAvailable())
+        if (other.name.Equals("Fuel") && !rocket.IsFuelAvailable())
             return;
         
         Vector3 direction = transform.position - other.transform.position;

@@ -1,0 +1,6 @@
+public static partial class Host
+{
+	static void BuildLaboratory() {}
+	static void BuildFlight() {}
+	static void BuildMoonLanding() {}
+}
