@@ -135,10 +135,11 @@ public static partial class Host
 	{
 		BuildGlobal();
 		MainCamera("Main Camera", -30);
-		Transform ui = Node("Ui Camera", null, typeof(Camera)).transform;
+		// Far from the scene, as the menu's own camera sees it.
+		Transform ui = At(Node("Ui Camera", null, typeof(Camera)), 1000, 0, 0).transform;
 		Label("Value", Node("Coins", ui).transform, "0");
 
-		Transform root = Node("Menu", ui).transform;
+		Transform root = At(Node("Menu", ui), 0, 0, 10).transform;
 		Transform main = Node("Main", root).transform;
 		Transform settings = At(Node("Settings", root), 20, 0, 0).transform;
 		Transform shop = At(Node("Shop", root), 40, 0, 0).transform;

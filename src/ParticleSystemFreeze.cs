@@ -12,6 +12,7 @@ public class ParticleSystemFreeze : MonoBehaviour
 	{
 		set
 		{
+			randomValue = value;
 			randomFromTo = value ? new TwoValues(0.0f, (float)UnityEngine.Random.Range(1000, 10000)) : new TwoValues();
 		}
 	}

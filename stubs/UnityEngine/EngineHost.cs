@@ -221,6 +221,11 @@ namespace UnityEngine
 			EndOfFrame();
 		}
 
+		public static int CountObjects(string name)
+		{
+			return scene.Count(go => go.name == name);
+		}
+
 		internal static IEnumerable<GameObject> SceneObjects()
 		{
 			return scene.ToArray();
@@ -272,7 +277,7 @@ namespace UnityEngine
 		// The behaviours of go and of the children that change state along with it.
 		static List<MonoBehaviour> Subtree(GameObject go)
 		{
-			List<MonoBehaviour> found = go.GetComponents<MonoBehaviour>();
+			List<MonoBehaviour> found = new List<MonoBehaviour>(go.GetComponents<MonoBehaviour>());
 			foreach (Transform child in go.transform.children.ToArray())
 				if (child.gameObject.activeFlag)
 					found.AddRange(Subtree(child.gameObject));

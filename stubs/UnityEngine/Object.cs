@@ -218,13 +218,13 @@ namespace UnityEngine
 				EngineHost.LogError("BroadcastMessage " + methodName + " has no receiver on " + name);
 		}
 
-		internal List<T> GetComponents<T>()
+		public T[] GetComponents<T>()
 		{
 			List<T> found = new List<T>();
 			foreach (Component c in components)
 				if (!c.destroyed && c is T)
 					found.Add((T)(object)c);
-			return found;
+			return found.ToArray();
 		}
 
 		public static GameObject Find(string name)

@@ -131,9 +131,24 @@ namespace UnityEngine
 			set { material = value.Length > 0 ? value[0] : null; }
 		}
 
+		// In front of an enabled camera, within a 90 degree view.
 		public bool isVisible
 		{
-			get { return enabled && gameObject.activeInHierarchy; }
+			get
+			{
+				if (!enabled || !gameObject.activeInHierarchy)
+					return false;
+				foreach (GameObject go in EngineHost.SceneObjects())
+				{
+					Camera c = go.GetComponent<Camera>();
+					if (c == null || !c.enabled || !go.activeInHierarchy)
+						continue;
+					Vector3 p = Quaternion.Inverse(go.transform.rotation) * (transform.position - go.transform.position);
+					if (p.z > 0 && Mathf.Abs(p.x) <= p.z && Mathf.Abs(p.y) <= p.z)
+						return true;
+				}
+				return false;
+			}
 		}
 
 		public Bounds bounds
