@@ -97,7 +97,7 @@ public static partial class Host
 		Node("AiTarget", t, typeof(AiTargetSphere));
 		Node("AimCross", t, typeof(MeshRenderer), typeof(AimCrossController));
 		Particles("Explosion", t);
-		At(Node("PlatformBase", t), 0, -5, 0);
+		At(Node("PlatformBase", t), 0, -6, 0);
 		GameObject prefabs = Node("Prefabs", t);
 		prefabs.SetActive(false);
 		for (int level = 1; level <= 7; level++)

@@ -1,6 +1,5 @@
 public static partial class Host
 {
-	static void BuildLaboratory() {}
 	static void BuildFlight() {}
 	static void BuildMoonLanding() {}
 }
