@@ -2,6 +2,7 @@
 // assets the scripts load, with placeholder art (empty meshes, blank materials), and gives the
 // start and the tests the player's inputs: taps, keys, frames, and the contacts physics reports.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public static partial class Host
@@ -86,6 +87,32 @@ public static partial class Host
 		Collision collision = EngineHost.MakeCollision(self, other, relativeVelocity, self.transform.position);
 		GameObject receiver = self.attachedRigidbody != null ? self.attachedRigidbody.gameObject : self.gameObject;
 		receiver.SendMessage("OnCollisionEnter", collision, SendMessageOptions.DontRequireReceiver);
+	}
+
+	public static Rocket Rocket
+	{
+		get { return Find<Rocket>("Rocket"); }
+	}
+
+	// Plays frames for up to the given seconds (or until done), as physics would: the rocket
+	// falling onto Ground001 gets the contact. Returns the pop-ups shown on popUpPath meanwhile.
+	public static List<string> Play(float seconds, string popUpPath, Func<bool> done = null)
+	{
+		List<string> shown = new List<string>();
+		string last = Text(popUpPath);
+		for (float t = 0; t < seconds && (done == null || !done()); t += 1 / 60f)
+		{
+			EngineHost.Frame();
+			Rocket rocket = Rocket;
+			if (rocket != null && rocket.liftOff && !rocket.isDead && rocket.transform.position.y < 5 && rocket.GetComponent<Rigidbody>().velocity.y < 0)
+				Hit(rocket.transform.Find("Meshes/Hull").GetComponent<Collider>(), Find<Collider>("Ground001"), -rocket.GetComponent<Rigidbody>().velocity);
+			GameObject popUp = Find(popUpPath);
+			string text = popUp != null ? popUp.GetComponent<tk2dTextMesh>().text : "";
+			if (text != last && text != "")
+				shown.Add(text);
+			last = text;
+		}
+		return shown;
 	}
 
 	// Building blocks of the levels and assets.

@@ -10,6 +10,7 @@ public static partial class Host
 	static void RegisterAssets()
 	{
 		EngineHost.Asset("Models/Rocket", RocketModel);
+		RegisterFlightAssets();
 		EngineHost.Asset("Prefabs/PartSelector", () =>
 		{
 			GameObject go = Node("PartSelector", null);

@@ -173,6 +173,12 @@ public class FlightResults : MonoBehaviour
 		full.FindChild("Distance/Value").GetComponent<tk2dTextMesh>().text = distance.ToString();
 		full.FindChild("Coins/Value").GetComponent<tk2dTextMesh>().text = coins.ToString();
 		full.FindChild("ComboHit/Value").GetComponent<tk2dTextMesh>().text = string.Format("x {0}", comboHit);
+
+		// The flight is paid out once, when its results are complete.
+		global.UserData.Coins += CoinsAwarded();
+		global.UserData.RecordDistance = Mathf.Max(global.UserData.RecordDistance, distance);
+		global.UserData.LaunchNumber++;
+		global.UserData.SaveAfterFlightData();
 	}
 
 	public int CoinsAwarded()

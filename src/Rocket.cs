@@ -187,7 +187,8 @@ public class Rocket : MonoBehaviour
 		//Parts
 		heat = CreatePart("Heat", controller.upgradeHull, typeof(RocketPartHeat))[0];
 		hull = CreatePart("Hull", controller.upgradeHull)[0];
-		window = CreatePart("Window", controller.upgradeWindow);
+		// The window light needs Game, which only the flight has, to tell day from night.
+		window = GameObject.Find("Game").GetComponent<Game>() != null ? CreatePart("Window", controller.upgradeWindow, typeof(RocketPartLight)) : CreatePart("Window", controller.upgradeWindow);
 		wing = CreatePart("Wing", controller.upgradeWing, typeof(RocketPartBase));
 		generator = CreatePart("Generator", controller.upgradeGenerator, typeof(RocketPartCanister));
 		fuelTank = CreatePart("FuelTank", controller.upgradeFuelTank, typeof(RocketPartCanister));
@@ -242,6 +243,16 @@ public class Rocket : MonoBehaviour
 			{
 				RocketPartCanister rbb = ammo[i].GetComponent<RocketPartCanister>();
 				rbb.Reset(ammoAmountScope.GetValueAt(GetRescaledUpgradeFactor(controller.upgradeAmmo)));
+			}
+		}
+
+		// Window.
+		for (int i = 0; i < window.Count; i++)
+		{
+			RocketPartLight rpl = window[i].GetComponent<RocketPartLight>();
+			if (rpl != null)
+			{
+				rpl.Prepare(electricityBurnScope.GetValueAt(GetRescaledUpgradeFactor(controller.upgradeWindow)));
 			}
 		}
 

@@ -98,6 +98,7 @@ public class LaboratoryTests : Fresh
 		Assert.Equal("Bindings\nLevel 2", Host.Text("Ui Camera/InfoPopUp"));
 
 		Host.Tap("Ui Camera/Menu/Launch");
+		EngineHost.Frame();
 		Assert.Equal(Mathf.Lerp(0, 0.99f, 2 / 7f), Host.Find<RocketPartBase>("Rocket/Meshes/Wing").durability, 4);
 	}
 
