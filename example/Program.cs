@@ -28,6 +28,6 @@ public static class Program
 			Host.Text("Ui/Results/Summary/Awarded/Value"));
 		Console.WriteLine("Coins now {0}, next launch {1}", Host.User.Coins, Host.User.LaunchNumber);
 		EngineHost.Quit();
-		return EngineHost.ErrorCount == 0 ? 0 : 1;
+		return EngineHost.Errors.Count == 0 ? 0 : 1;
 	}
 }

@@ -25,6 +25,6 @@ public abstract class Fresh : IDisposable
 	public void Dispose()
 	{
 		File.Delete(prefs);
-		Assert.Equal(0, EngineHost.ErrorCount);
+		Assert.True(EngineHost.Errors.Count == 0, string.Join("\n", EngineHost.Errors));
 	}
 }

@@ -22,7 +22,8 @@ namespace UnityEngine
 		internal static bool quitRequested;
 		internal static List<string> openedUrls = new List<string>();
 
-		public static int ErrorCount { get; private set; }
+		static List<string> errors = new List<string>();
+		public static IList<string> Errors { get { return errors; } }
 		public static bool HasQuit { get; private set; }
 		public static string LoadedLevel { get; private set; }
 		public static IList<string> OpenedUrls { get { return openedUrls; } }
@@ -70,7 +71,7 @@ namespace UnityEngine
 			RenderSettings.fog = false;
 			pendingLevel = LoadedLevel = null;
 			quitRequested = HasQuit = false;
-			ErrorCount = 0;
+			errors.Clear();
 		}
 
 		public static void RegisterLevel(string name, Action build)
@@ -364,7 +365,7 @@ namespace UnityEngine
 
 		internal static void LogError(string message)
 		{
-			ErrorCount++;
+			errors.Add(message);
 			Console.Error.WriteLine("Error: " + message);
 		}
 
