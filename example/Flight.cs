@@ -90,11 +90,11 @@ public static partial class Host
 		t.Find("ItemCollider").GetComponent<BoxCollider>().isTrigger = true;
 		GameObject magnet = Node("Magnet", t, typeof(SphereCollider));
 		magnet.GetComponent<SphereCollider>().isTrigger = true;
-		magnet.GetComponent<SphereCollider>().radius = 15;
+		magnet.GetComponent<SphereCollider>().radius = 25;
 		RocketPartMagnet pull = magnet.AddComponent<RocketPartMagnet>();
 		pull.entries = new RocketPartMagnet.Entry[Items.Length];
 		for (int i = 0; i < Items.Length; i++)
-			pull.entries[i] = new RocketPartMagnet.Entry(Resources.Load<GameObject>("Prefabs/Items/" + Items[i]), 20);
+			pull.entries[i] = new RocketPartMagnet.Entry(Resources.Load<GameObject>("Prefabs/Items/" + Items[i]), 300);
 
 		Transform ui = Node("Ui", null).transform;
 		Label("InfoPopUp", ui, "").gameObject.AddComponent<ComboHit>();
@@ -112,6 +112,7 @@ public static partial class Host
 		Label("Launch", full, "");
 		foreach (string value in new[] { "Distance", "Coins", "ComboHit" })
 			Label("Value", Node(value, full).transform, "");
+		Button<ButtonLoadLevel>("Menu", full).levelName = "MainMenu";
 		full.gameObject.SetActive(false);
 		results.gameObject.AddComponent<FlightResults>();
 
@@ -132,6 +133,7 @@ public static partial class Host
 		play.ambientLightCurve = AnimationCurve.Linear(0, 0.2f, 1, 1);
 		play.dayTimeColor = Colors(new Color(0.9f, 0.6f, 0.4f), new Color(0.3f, 0.3f, 0.6f));
 		BuildScene scene = game.gameObject.AddComponent<BuildScene>();
+		scene.width = 30;
 		scene.entries = new EntityEntry[Items.Length];
 		for (int i = 0; i < Items.Length; i++)
 		{

@@ -16,6 +16,7 @@ public static partial class Host
 		if (prefsPath != null)
 			Environment.SetEnvironmentVariable("ROCKET_PREFS", prefsPath);
 		EngineHost.Reset(Layers, typeof(Global).Assembly);
+		reached.Clear();
 		RegisterAssets();
 		EngineHost.RegisterLevel("MainMenu", BuildMainMenu);
 		EngineHost.RegisterLevel("Laboratory", BuildLaboratory);
@@ -104,8 +105,8 @@ public static partial class Host
 		{
 			EngineHost.Frame();
 			Rocket rocket = Rocket;
-			if (rocket != null && rocket.liftOff && !rocket.isDead && rocket.transform.position.y < 5 && rocket.GetComponent<Rigidbody>().velocity.y < 0)
-				Hit(rocket.transform.Find("Meshes/Hull").GetComponent<Collider>(), Find<Collider>("Ground001"), -rocket.GetComponent<Rigidbody>().velocity);
+			if (rocket != null && rocket.liftOff && !rocket.isDead)
+				Physics(rocket);
 			GameObject popUp = Find(popUpPath);
 			string text = popUp != null ? popUp.GetComponent<tk2dTextMesh>().text : "";
 			if (text != last && text != "")
@@ -113,6 +114,32 @@ public static partial class Host
 			last = text;
 		}
 		return shown;
+	}
+
+	static HashSet<Collider> reached = new HashSet<Collider>();
+
+	// What physics would report about the flying rocket: the fall onto Ground001, items inside the
+	// magnet's sphere, and items reaching the item collider.
+	static void Physics(Rocket rocket)
+	{
+		Vector3 at = rocket.transform.position;
+		Rigidbody body = rocket.GetComponent<Rigidbody>();
+		if (at.y < 5 && body.velocity.y < 0)
+			Hit(rocket.transform.Find("Meshes/Hull").GetComponent<Collider>(), Find<Collider>("Ground001"), -body.velocity);
+		Transform magnet = rocket.transform.Find("Magnet");
+		Collider hull = rocket.transform.Find("ItemCollider").GetComponent<Collider>();
+		foreach (SphereCollider item in UnityEngine.Object.FindObjectsOfType<SphereCollider>())
+		{
+			if (Array.IndexOf(Items, item.name) < 0 || !hull.gameObject.activeInHierarchy)
+				continue;
+			float distance = Vector3.Distance(item.transform.position, at);
+			if (magnet != null && distance < magnet.GetComponent<SphereCollider>().radius)
+				magnet.gameObject.SendMessage("OnTriggerStay", item);
+			if (distance > 3)
+				reached.Remove(item);
+			else if (reached.Add(item))
+				Trigger(item, hull);
+		}
 	}
 
 	// Building blocks of the levels and assets.

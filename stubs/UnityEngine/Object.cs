@@ -66,6 +66,15 @@ namespace UnityEngine
 			go.transform.root.gameObject.keepOnLoad = true;
 		}
 
+		public static T[] FindObjectsOfType<T>() where T : Object
+		{
+			List<T> found = new List<T>();
+			foreach (GameObject go in EngineHost.SceneObjects())
+				if (go.activeInHierarchy)
+					found.AddRange(go.GetComponents<T>());
+			return found.ToArray();
+		}
+
 		public static Object Instantiate(Object original)
 		{
 			return EngineHost.Clone(original);
