@@ -120,8 +120,8 @@ public static partial class Host
 		pool.tag = "Pool";
 		pool.AddComponent<Pool>().entries = new Pool.Entry[]
 		{
-			Pooled("Explosion", 5), Pooled("SmokeAndFire", 20), Pooled("ShardsBurst", 20),
-			Pooled("Coin", 30), Pooled("Smoke000", 10), Pooled("Smoke001", 10)
+			Pooled("Explosion", 10), Pooled("SmokeAndFire", 30), Pooled("ShardsBurst", 40),
+			Pooled("Coin", 30), Pooled("Smoke000", 40), Pooled("Smoke001", 40)
 		};
 
 		GameObject ground = Node("Ground001", null, typeof(BoxCollider), typeof(Rigidbody));
@@ -134,13 +134,7 @@ public static partial class Host
 		play.dayTimeColor = Colors(new Color(0.9f, 0.6f, 0.4f), new Color(0.3f, 0.3f, 0.6f));
 		BuildScene scene = game.gameObject.AddComponent<BuildScene>();
 		scene.width = 30;
-		scene.entries = new EntityEntry[Items.Length];
-		for (int i = 0; i < Items.Length; i++)
-		{
-			scene.entries[i] = new EntityEntry();
-			scene.entries[i].begin = 1;
-			scene.entries[i].prefab = Resources.Load<GameObject>("Prefabs/Items/" + Items[i]);
-		}
+		scene.entries = WorldEntries();
 	}
 
 	static void BuildMoonLanding()

@@ -29,6 +29,7 @@ public static partial class Host
 			go.AddComponent<GunShell>();
 			return go;
 		});
+		RegisterWorldAssets();
 	}
 
 	// The rocket model: a folder a level, "001" to "007", of parts named "<Part>__<level>_". Parts

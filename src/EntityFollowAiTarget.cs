@@ -45,6 +45,7 @@ public class EntityFollowAiTarget : MonoBehaviour
 		if(entityController.isFalling())
 			return;
 
+		aiPointSwapTime -= Time.deltaTime;
 		if(aiPointSwapTime < 0)
 		{
 			ChooseNewAiPoint();
@@ -89,8 +90,7 @@ public class EntityFollowAiTarget : MonoBehaviour
 	private void ChooseNewAiPoint()
 	{
 		aiPointIdx = Random.Range(0, aiTarget.pointCount);
-		// The swap time is set here, but Update never counts it down, so a new point is chosen
-		// only once.
+		// Update counts the swap time down, and a new point is chosen when it runs out.
 		aiPointSwapTime = Random.Range(1.0f, 10.0f);
 	}
 }
