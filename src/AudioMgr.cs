@@ -56,19 +56,20 @@ public class AudioMgr : MonoBehaviour
 
 	public void PlaySound(string name)
 	{
-		if (!enableSound)
-			return;
-		AudioSource source = Source(name);
-		source.loop = false;
-		source.Play();
+		Play(name, false);
 	}
 
 	public void PlaySoundLooped(string name)
 	{
+		Play(name, true);
+	}
+
+	private void Play(string name, bool loop)
+	{
 		if (!enableSound)
 			return;
 		AudioSource source = Source(name);
-		source.loop = true;
+		source.loop = loop;
 		source.Play();
 	}
 

@@ -7,11 +7,7 @@ public class FlightEndTests : Fresh
 {
 	static Rocket Fly(int launch, int hull)
 	{
-		UserData user = Host.User;
-		user.LaunchNumber = launch;
-		user.RocketUpgrade.PartLevel["Hull"] = hull;
-		user.RocketUpgrade.PartLevel["Generator"] = user.RocketUpgrade.PartLevel["Booster"] = hull >= 3 ? 3 : 1;
-		Host.Load("Loading");
+		Launch(launch, hull);
 		Host.Play(60, "Ui/InfoPopUp", () => Host.Rocket.liftOff);
 		return Host.Rocket;
 	}

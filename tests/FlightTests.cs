@@ -5,28 +5,9 @@ using Xunit;
 
 public class FlightTests : Fresh
 {
-	// Launches with the hull at the given level and the parts that come with it.
-	static Rocket Launch(int launch, int hull)
-	{
-		UserData user = Host.User;
-		user.LaunchNumber = launch;
-		user.RocketUpgrade.PartLevel["Hull"] = hull;
-		foreach (string part in new[] { "Generator", "Booster" })
-			user.RocketUpgrade.PartLevel[part] = hull >= 3 ? 3 : 1;
-		foreach (string part in new[] { "Gun", "Ammo" })
-			user.RocketUpgrade.PartLevel[part] = hull >= 4 ? 4 : 1;
-		Host.Load("Loading");
-		return Host.Rocket;
-	}
-
 	static List<string> LiftOff()
 	{
 		return Host.Play(60, "Ui/InfoPopUp", () => Host.Rocket.liftOff);
-	}
-
-	static bool Playing(string clip)
-	{
-		return Host.Find("Global/AudioMgr").GetComponents<AudioSource>().Any(s => s.clip.name == clip && s.isPlaying);
 	}
 
 	static List<RocketPartCanister> Canisters(string part)

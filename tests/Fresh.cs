@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -20,6 +21,25 @@ public abstract class Fresh : IDisposable
 	protected void Restart()
 	{
 		Host.Start(prefs);
+	}
+
+	// The flight, with the hull at the given level and the parts that come with it.
+	protected static Rocket Launch(int launch, int hull)
+	{
+		UserData user = Host.User;
+		user.LaunchNumber = launch;
+		user.RocketUpgrade.PartLevel["Hull"] = hull;
+		foreach (string part in new[] { "Generator", "Booster" })
+			user.RocketUpgrade.PartLevel[part] = hull >= 3 ? 3 : 1;
+		foreach (string part in new[] { "Gun", "Ammo" })
+			user.RocketUpgrade.PartLevel[part] = hull >= 4 ? 4 : 1;
+		Host.Load("Loading");
+		return Host.Rocket;
+	}
+
+	protected static bool Playing(string clip)
+	{
+		return Host.Find("Global/AudioMgr").GetComponents<AudioSource>().Any(s => s.clip.name == clip && s.isPlaying);
 	}
 
 	public void Dispose()

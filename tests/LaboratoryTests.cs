@@ -18,11 +18,6 @@ public class LaboratoryTests : Fresh
 		EngineHost.Frame();
 	}
 
-	static bool Playing(string clip)
-	{
-		return Host.Find("Global/AudioMgr").GetComponents<AudioSource>().Any(s => s.clip.name == clip && s.isPlaying);
-	}
-
 	const string Panel = "Ui Camera/Menu/Upgrades/";
 
 	[Fact]

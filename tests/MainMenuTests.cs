@@ -5,24 +5,19 @@ using Xunit;
 
 public class MainMenuTests : Fresh
 {
-	static AudioSource Playing(string clip)
-	{
-		return Host.Find("Global/AudioMgr").GetComponents<AudioSource>().FirstOrDefault(s => s.clip.name == clip && s.isPlaying);
-	}
-
 	[Fact]
 	public void SelectorsScrollPushAndAnswerTheBackButton()
 	{
 		Transform menu = Host.Find("Ui Camera/Menu").transform;
 		Vector3 start = menu.localPosition;
 		Host.Tap("Ui Camera/Menu/Main/Settings");
-		Assert.NotNull(Playing("Swoop"));
+		Assert.True(Playing("Swoop"));
 		EngineHost.Seconds(2.1f);
 		Assert.Equal("Settings", menu.GetComponent<Menu>().GetActiveMenu());
 		Assert.Equal(start + new Vector3(-20, 0, 0), menu.localPosition);
 
 		Host.Tap("Ui Camera/Menu/Main/Settings");
-		Assert.NotNull(Playing("Click"));
+		Assert.True(Playing("Click"));
 		Assert.True(menu.Find("Settings").localScale.x > 1);
 		EngineHost.Seconds(0.5f);
 		Assert.Equal(1, menu.Find("Settings").localScale.x);
@@ -42,20 +37,20 @@ public class MainMenuTests : Fresh
 		Host.Tap("Ui Camera/Menu/Settings/Music");
 		Assert.Equal("Sound OFF", Host.Text("Ui Camera/Menu/Settings/Sound/Text"));
 		Assert.Equal("Music OFF", Host.Text("Ui Camera/Menu/Settings/Music/Text"));
-		Assert.Null(Playing("Music001"));
+		Assert.False(Playing("Music001"));
 		Host.Find<Global>("Global").AudioMgr.PlaySound("Click");
-		Assert.Null(Playing("Click"));
+		Assert.False(Playing("Click"));
 
 		Host.Tap("Ui Camera/Menu/Settings/Music");
 		Assert.Equal("Music ON", Host.Text("Ui Camera/Menu/Settings/Music/Text"));
-		Assert.NotNull(Playing("Music001"));
+		Assert.True(Playing("Music001"));
 		Host.Tap("Ui Camera/Menu/Settings/Music");
 		EngineHost.Quit();
 
 		Restart();
 		Assert.Equal("Sound OFF", Host.Text("Ui Camera/Menu/Settings/Sound/Text"));
 		Assert.Equal("Music OFF", Host.Text("Ui Camera/Menu/Settings/Music/Text"));
-		Assert.Null(Playing("Music001"));
+		Assert.False(Playing("Music001"));
 	}
 
 	[Fact]
@@ -100,7 +95,8 @@ public class MainMenuTests : Fresh
 		GoogleAnalyticsV3 analytics = Host.Find<GoogleAnalyticsV3>("Global/GoogleAnalytics");
 		Assert.True(analytics.sessionStarted);
 		Assert.Single(analytics.screens);
-		Assert.Equal(0.5f, Playing("Music001").volume);
+		Assert.True(Playing("Music001"));
+		Assert.Equal(0.5f, Host.Find("Global/AudioMgr").GetComponents<AudioSource>().Single(s => s.clip.name == "Music001").volume);
 		Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
 	}
 

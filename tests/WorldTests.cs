@@ -8,11 +8,7 @@ public class WorldTests : Fresh
 	// The flight with the rocket still on its pad, lifted to the given height.
 	static Rocket Pad(int hull, float height)
 	{
-		Host.User.LaunchNumber = 2;
-		Host.User.RocketUpgrade.PartLevel["Hull"] = hull;
-		Host.User.RocketUpgrade.PartLevel["Gun"] = Host.User.RocketUpgrade.PartLevel["Ammo"] = hull >= 4 ? 4 : 1;
-		Host.Load("Loading");
-		Rocket rocket = Host.Rocket;
+		Rocket rocket = Launch(2, hull);
 		rocket.transform.position = new Vector3(0, height, 0);
 		EngineHost.Frames(2);
 		return rocket;
@@ -162,9 +158,7 @@ public class WorldTests : Fresh
 	[Fact]
 	public void ThunderCloudsImmobilizeTheRocketForFiveSeconds()
 	{
-		Host.User.LaunchNumber = 2;
-		Host.Load("Loading");
-		Rocket rocket = Host.Rocket;
+		Rocket rocket = Launch(2, 1);
 		Host.Play(60, "Ui/InfoPopUp", () => rocket.liftOff);
 		Host.Play(2, "Ui/InfoPopUp");
 		GameObject cloud = Placed("Cloud001");
