@@ -85,7 +85,8 @@ public class FlightEndTests : Fresh
 
 		foreach (RocketPartBase tank in Host.Find("Rocket/Meshes").GetComponentsInChildren<RocketPartCanister>().Where(c => c.name == "FuelTank").ToList())
 			tank.Damage(1e6f);
-		Assert.False(Host.Find("Ui/Info/Fuel") != null);
+		Assert.Null(Host.Find("Ui/Info/Fuel"));
+		Assert.False(Host.Find("Rocket/Meshes/Engine").GetComponentInChildren<Light>().enabled);
 
 		Host.Hit(Host.Find<Collider>("Rocket/Meshes/Hull"), rock, new Vector3(0, -500, 0));
 		Assert.True(rocket.isDead);

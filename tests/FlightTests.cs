@@ -105,7 +105,10 @@ public class FlightTests : Fresh
 		LiftOff();
 		RocketPartCanister ammo = Canisters("Ammo")[0];
 		float full = ammo.GetCurrentAmount();
+		Transform barrel = Host.Find("Rocket/Meshes/Gun/Barrel").transform;
+		Vector3 ready = barrel.localPosition;
 		Host.Key(KeyCode.Space, 1);
+		Assert.NotEqual(ready, barrel.localPosition);
 		Assert.Equal(full - 1, ammo.GetCurrentAmount());
 		Assert.True(Playing("Laser001"));
 		Assert.NotNull(Host.Find("Bullet"));
@@ -119,11 +122,11 @@ public class FlightTests : Fresh
 		Host.Key(KeyCode.Space, 1);
 		Assert.True(Playing("Click"));
 
-		Transform barrel = Host.Find("Rocket/Meshes/Gun/Barrel/SpawnPoint").transform;
+		Transform spawn = Host.Find("Rocket/Meshes/Gun/Barrel/SpawnPoint").transform;
 		GameObject target = new GameObject("Target");
 		target.AddComponent<BoxCollider>().size = new Vector3(10, 1, 10);
 		target.layer = LayerMask.NameToLayer("Targetable");
-		target.transform.position = barrel.position + barrel.up * 20;
+		target.transform.position = spawn.position + spawn.up * 20;
 		EngineHost.Frame();
 		Transform cross = Host.Find("Rocket/AimCross").transform;
 		Assert.InRange(Vector3.Distance(cross.position, target.transform.position), 0, 1);

@@ -128,6 +128,12 @@ public class LaboratoryTests : Fresh
 		Choose("Hull");
 		Assert.Null(PartUpgrade.CurrentSelection);
 		Assert.True(Host.Find<Launch>("Ui Camera/Menu/Launch").blocked);
+		EngineHost.SetMouse(new Vector3(0, 300, 0), true);
+		EngineHost.Frame();
+		EngineHost.SetMouse(new Vector3(600, 300, 0), true);
+		EngineHost.Frame();
+		EngineHost.SetMouse(new Vector3(600, 300, 0), false);
+		Assert.Equal(0, Host.Find("Rocket").transform.eulerAngles.y, 3);
 
 		EngineHost.Seconds(20.5f);
 		Assert.Equal("", Host.Text("Ui Camera/InfoPopUp"));
