@@ -24,7 +24,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum KeyCode { None, Space, Escape, UpArrow, DownArrow, LeftArrow, RightArrow }
+	public enum KeyCode { None, Space, Escape, UpArrow, LeftArrow, RightArrow }
 
 	public struct Touch
 	{
@@ -79,7 +79,6 @@ namespace UnityEngine
 	public static class SleepTimeout
 	{
 		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
 
 	public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
