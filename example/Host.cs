@@ -55,14 +55,9 @@ public static partial class Host
 	// A tap on a button: the touched collider gets OnMouseDown, then OnMouseUp.
 	public static void Tap(string path)
 	{
-		Hold(path, 1);
-	}
-
-	public static void Hold(string path, int frames)
-	{
 		GameObject button = Find(path);
 		button.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
-		EngineHost.Frames(frames);
+		EngineHost.Frame();
 		button.SendMessage("OnMouseUp", null, SendMessageOptions.DontRequireReceiver);
 		EngineHost.Frame();
 	}

@@ -97,11 +97,6 @@ namespace UnityEngine
 			return root;
 		}
 
-		public static void RegisterAsset(string resourcePath, Object asset)
-		{
-			Resources.assets[resourcePath] = asset;
-		}
-
 		public static void Frames(int count)
 		{
 			for (int i = 0; i < count; i++)
@@ -494,7 +489,7 @@ namespace UnityEngine
 
 		public static void SetTouches(params Vector2[] positions)
 		{
-			Input.touchList = positions.Select((p, i) => new Touch { fingerId = i, position = p }).ToArray();
+			Input.touchList = positions.Select(p => new Touch { position = p }).ToArray();
 		}
 	}
 }
