@@ -33,7 +33,7 @@ public class BuildScene : MonoBehaviour
 		internal readonly EntityEntry entry;
 		internal readonly GameObject gameObject;
 
-		public Entity(BuildScene scene, EntityEntry entry, GameObject gameObject)
+		internal Entity(BuildScene scene, EntityEntry entry, GameObject gameObject)
 		{
 			this.scene = scene;
 			this.entry = entry;
