@@ -52,13 +52,12 @@ public static partial class Host
 		get { return Find<UserData>("Global/UserData"); }
 	}
 
-	// A tap on a button: the touched collider gets OnMouseDown, then OnMouseUp.
+	// A tap on a button: a press on its collider for one frame.
 	public static void Tap(string path)
 	{
-		GameObject button = Find(path);
-		button.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
+		EngineHost.Press(Find(path));
 		EngineHost.Frame();
-		button.SendMessage("OnMouseUp", null, SendMessageOptions.DontRequireReceiver);
+		EngineHost.Release();
 		EngineHost.Frame();
 	}
 

@@ -67,14 +67,17 @@ public static partial class Host
 		return model;
 	}
 
-	// Slots spread round the hull at the given distance, height and depth.
+	// Slots spread round the hull at the given distance, height and depth, each facing out from
+	// it; the first faces -z, toward the cameras.
 	static void Group(string part, int level, Transform folder, float distance, float y, float z, int count, Action<Transform> children)
 	{
 		Transform group = Node(part + "_Group__" + level + "_", folder).transform;
 		for (int i = 0; i < count; i++)
 		{
-			float side = count == 1 ? 0 : (i % 2 == 0 ? -1 : 1) * distance;
-			GameObject slot = At(Model(part + "__" + level + "_", group, Box(0.6f, 1, 0.6f)), side, y - (i / 2) * 1.5f, z);
+			Quaternion facing = Quaternion.Euler(0, 180 + 360f * i / count, 0);
+			GameObject slot = At(Model(part + "__" + level + "_", group, Box(0.6f, 1, 0.6f)), 0, y - (i / 2) * 1.5f, z);
+			slot.transform.localPosition += facing * Vector3.forward * distance;
+			slot.transform.localRotation = facing;
 			if (children != null)
 				children(slot.transform);
 		}
@@ -139,8 +142,6 @@ public static partial class Host
 		MainCamera("Main Camera", -30);
 		// Far from the scene, as the menu's own camera sees it.
 		Transform ui = At(Node("Ui Camera", null, typeof(Camera)), 1000, 0, 0).transform;
-		Label("Value", Node("Coins", ui).transform, "0");
-
 		Transform root = At(Node("Menu", ui), 0, 0, 10).transform;
 		Transform main = Node("Main", root).transform;
 		Transform settings = At(Node("Settings", root), 20, 0, 0).transform;

@@ -47,16 +47,14 @@ public static class Program
 		Host.Tap("Ui Camera/Menu/Main/Laboratory");
 		EngineHost.Frame();
 		Console.WriteLine("Laboratory: coins {0}", Host.Text("Ui Camera/Coins/Value"));
-		Host.Find("Rocket/Meshes/Hull").SendMessage("OnMouseDown");
-		EngineHost.Frame();
+		Host.Tap("Rocket/Meshes/Hull");
 		Console.WriteLine("Choose the hull: {0}, upgrade {1}", Host.Text("Ui Camera/Menu/Upgrades/PartUpgrade/Icon/Level").Replace("\n", " "),
 			Host.Text("Rocket/Meshes/Hull/Selector/Percent"));
 		Console.WriteLine("Hold the upgrade button");
-		GameObject button = Host.Find("Ui Camera/Menu/Upgrades/PartUpgrade");
 		int level = Host.User.RocketUpgrade.PartLevel["Hull"];
-		button.SendMessage("OnMouseDown");
+		EngineHost.Press(Host.Find("Ui Camera/Menu/Upgrades/PartUpgrade"));
 		Show(Host.Play(10, "Ui Camera/InfoPopUp", () => Host.User.Coins == 0 || Host.User.RocketUpgrade.PartLevel["Hull"] > level));
-		button.SendMessage("OnMouseUp");
+		EngineHost.Release();
 		Show(Host.Play(1.5f, "Ui Camera/InfoPopUp"));
 		Console.WriteLine("  hull level {0} at {1:F0} %, coins left {2}", Host.User.RocketUpgrade.PartLevel["Hull"],
 			Host.User.RocketUpgrade.PartPercent["Hull"], Host.Text("Ui Camera/Coins/Value"));

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Base of every button: a press starts on OnMouseDown, fires the action on OnMouseUp and drags
-/// every frame in between; presses are ignored while blocked.
+/// on every OnMouseDrag in between; presses are ignored while blocked.
 /// </summary>
 public class ButtonBase : MonoBehaviour {
 	public bool blocked;
@@ -34,9 +34,15 @@ public class ButtonBase : MonoBehaviour {
 		OnMouseExitAction();
 	}
 
-	protected void Update() {
+	// The engine sends OnMouseDrag only while the press that began here lasts, and not to a
+	// hidden button.
+	void OnMouseDrag() {
 		if(pressed && !blocked)
 			ExecuteDragAction();
+	}
+
+	// MenuSelector.Update calls it.
+	protected void Update() {
 	}
 
 	protected virtual void ExecuteButtonAction() {

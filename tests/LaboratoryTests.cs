@@ -14,8 +14,7 @@ public class LaboratoryTests : Fresh
 
 	static void Choose(string part)
 	{
-		Host.Find("Rocket/Meshes/" + part).SendMessage("OnMouseDown");
-		EngineHost.Frame();
+		Host.Tap("Rocket/Meshes/" + part);
 	}
 
 	const string Panel = "Ui Camera/Menu/Upgrades/";
@@ -47,8 +46,7 @@ public class LaboratoryTests : Fresh
 	{
 		Enter(10000);
 		Choose("Hull");
-		ButtonPartUpgrade button = Host.Find<ButtonPartUpgrade>(Panel + "PartUpgrade");
-		button.gameObject.SendMessage("OnMouseDown");
+		EngineHost.Press(Host.Find(Panel + "PartUpgrade"));
 		EngineHost.Frames(30);
 		Assert.Equal(9970, Host.User.Coins);
 		Assert.Equal("9970", Host.Text("Ui Camera/Coins/Value"));
@@ -69,12 +67,14 @@ public class LaboratoryTests : Fresh
 		Assert.NotNull(Host.Find("Rocket/Meshes/Gun"));
 		int left = Host.User.Coins;
 		Assert.InRange(left, 10000 - 2300, 10000 - 2100);
+		Assert.Null(Host.Find(Panel + "PartUpgrade"));
+		Assert.False(Playing("Upgrade"));
+
+		// The hidden button never got the release; the next press is on another part.
+		Choose("Engine");
 		EngineHost.Frames(60);
 		Assert.Equal(left, Host.User.Coins);
-
-		button.gameObject.SendMessage("OnMouseUp");
-		EngineHost.Frame();
-		Assert.False(Playing("Upgrade"));
+		Assert.Equal(0, Host.User.RocketUpgrade.PartPercent["Engine"]);
 	}
 
 	[Fact]
@@ -82,11 +82,10 @@ public class LaboratoryTests : Fresh
 	{
 		Enter(1000);
 		Choose("Wing");
-		GameObject button = Host.Find(Panel + "BindingUpgrade");
-		button.SendMessage("OnMouseDown");
+		EngineHost.Press(Host.Find(Panel + "BindingUpgrade"));
 		while (Host.User.RocketUpgrade.BindingLevel["Wing"] == 1)
 			EngineHost.Frame();
-		button.SendMessage("OnMouseUp");
+		EngineHost.Release();
 		Assert.Equal(1, Host.User.RocketUpgrade.PartLevel["Wing"]);
 		Assert.InRange(Host.User.Coins, 1000 - 52, 1000 - 50);
 		EngineHost.Frame();

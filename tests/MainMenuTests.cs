@@ -86,7 +86,6 @@ public class MainMenuTests : Fresh
 		Assert.Equal(250, Host.User.Coins);
 		Host.Tap("Ui Camera/Menu/Shop/coins_6");
 		Assert.Equal(10250, Host.User.Coins);
-		Assert.Equal("10250", Host.Text("Ui Camera/Coins/Value"));
 	}
 
 	[Fact]

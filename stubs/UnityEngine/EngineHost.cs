@@ -18,6 +18,7 @@ namespace UnityEngine
 		static List<(FieldInfo, object)> statics;
 		static int deferring;
 		static float fixedTime;
+		static GameObject pressed;
 		internal static string pendingLevel;
 		internal static bool quitRequested;
 		internal static List<string> openedUrls = new List<string>();
@@ -60,6 +61,8 @@ namespace UnityEngine
 			Input.held.Clear();
 			Input.pressedAt.Clear();
 			Input.mouseHeld = false;
+			Input.mouseDownAt = Input.mouseUpAt = -1;
+			pressed = null;
 			Input.touchList = new Touch[0];
 			Input.acceleration = Vector3.zero;
 			Time.timeScale = 1;
@@ -130,6 +133,8 @@ namespace UnityEngine
 				Time.inFixedStep = false;
 			}
 			RunStarts();
+			if (pressed != null)
+				pressed.SendMessage("OnMouseDrag", null, SendMessageOptions.DontRequireReceiver);
 			Broadcast("Update");
 			Broadcast("LateUpdate");
 			EndOfFrame();
@@ -485,6 +490,23 @@ namespace UnityEngine
 			if (!down && Input.mouseHeld)
 				Input.mouseUpAt = Time.frameCount;
 			Input.mouseHeld = down;
+		}
+
+		// A press on an object's collider: OnMouseDown now, OnMouseDrag every frame until Release
+		// sends OnMouseUp, as Unity's mouse events do. A disabled collider can't be pressed.
+		public static void Press(GameObject go)
+		{
+			pressed = go.GetComponent<Collider>().enabled ? go : null;
+			if (pressed != null)
+				go.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
+		}
+
+		public static void Release()
+		{
+			GameObject go = pressed;
+			pressed = null;
+			if (go != null)
+				go.SendMessage("OnMouseUp", null, SendMessageOptions.DontRequireReceiver);
 		}
 
 		public static void SetTouches(params Vector2[] positions)

@@ -203,7 +203,8 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool received = false;
-			foreach (Component c in components.ToArray())
+			// Messages don't reach an inactive object.
+			foreach (Component c in activeInHierarchy ? components.ToArray() : new Component[0])
 				received |= EngineHost.Invoke(c as MonoBehaviour, methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				EngineHost.LogError("SendMessage " + methodName + " has no receiver on " + name);
@@ -217,7 +218,8 @@ namespace UnityEngine
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
 		{
 			List<MonoBehaviour> all = new List<MonoBehaviour>();
-			all.AddRange(GetComponents<MonoBehaviour>());
+			if (activeInHierarchy)
+				all.AddRange(GetComponents<MonoBehaviour>());
 			foreach (Transform child in transform.children)
 				all.AddRange(child.gameObject.GetComponentsInChildren<MonoBehaviour>(false));
 			bool received = false;
