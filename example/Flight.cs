@@ -31,6 +31,8 @@ public static partial class Host
 	{
 		GameObject go = Node("Coin", null, typeof(SphereCollider), typeof(Rigidbody));
 		go.GetComponent<SphereCollider>().isTrigger = true;
+		// The scene's coins hang where placed; those a craft throws fall.
+		go.GetComponent<Rigidbody>().useGravity = pooled;
 		Model("Mesh", go.transform, Box(1, 1, 0.2f));
 		go.AddComponent<ItemController>();
 		if (pooled)
@@ -85,6 +87,7 @@ public static partial class Host
 		Node("Foreground", null, typeof(MeshRenderer), typeof(SetForegroundColor));
 
 		Rocket rocket = BuildRocket(5);
+		rocket.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
 		Transform t = rocket.transform;
 		t.Find("ItemCollider").gameObject.AddComponent<RocketHull>();
 		t.Find("ItemCollider").GetComponent<BoxCollider>().isTrigger = true;
@@ -97,6 +100,7 @@ public static partial class Host
 			pull.entries[i] = new RocketPartMagnet.Entry(Resources.Load<GameObject>("Prefabs/Items/" + Items[i]), 300);
 
 		Transform ui = Node("Ui", null).transform;
+		Node("Joystick", ui, typeof(Joystick));
 		Label("InfoPopUp", ui, "").gameObject.AddComponent<ComboHit>();
 		Label("ComboHit", ui, "").gameObject.AddComponent<ComboHit>();
 		Transform info = Node("Info", ui).transform;
@@ -141,6 +145,7 @@ public static partial class Host
 	{
 		Camera main = MainCamera("Main Camera", -100);
 		Label("InfoPopUp", main.transform, "").gameObject.AddComponent<ComboHit>();
+		Label("InfoPopUp", Node("Ui", null).transform, "").gameObject.AddComponent<ComboHit>();
 		main.gameObject.AddComponent<CameraMoonLanding>();
 		Transform ui = At(Node("Ui Camera", null, typeof(Camera)), 1000, 0, 0).transform;
 		Label("Text", ui, "");

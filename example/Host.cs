@@ -112,14 +112,15 @@ public static partial class Host
 
 	static HashSet<Collider> reached = new HashSet<Collider>();
 
-	// What physics would report about the flying rocket: the fall onto Ground001, items inside the
-	// magnet's sphere, and items reaching the item collider.
+	// What physics would report about the flying rocket: the fall onto Ground001 where the level has
+	// one, items inside the magnet's sphere, and items reaching the item collider.
 	static void Physics(Rocket rocket)
 	{
 		Vector3 at = rocket.transform.position;
 		Rigidbody body = rocket.GetComponent<Rigidbody>();
-		if (at.y < 5 && body.velocity.y < 0)
-			Hit(rocket.transform.Find("Meshes/Hull").GetComponent<Collider>(), Find<Collider>("Ground001"), -body.velocity);
+		GameObject ground = Find("Ground001");
+		if (ground != null && at.y < 5 && body.velocity.y < 0)
+			Hit(rocket.transform.Find("Meshes/Hull").GetComponent<Collider>(), ground.GetComponent<Collider>(), -body.velocity);
 		Transform magnet = rocket.transform.Find("Magnet");
 		Collider hull = rocket.transform.Find("ItemCollider").GetComponent<Collider>();
 		foreach (SphereCollider item in UnityEngine.Object.FindObjectsOfType<SphereCollider>())

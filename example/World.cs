@@ -60,7 +60,7 @@ public static partial class Host
 		go.layer = LayerMask.NameToLayer("Targetable");
 		go.GetComponent<BoxCollider>().size = new Vector3(6, 2, 6);
 		go.GetComponent<Rigidbody>().useGravity = false;
-		go.GetComponent<Rigidbody>().mass = 5;
+		go.GetComponent<Rigidbody>().mass = 1;
 		Model("Mesh", go.transform, Box(6, 2, 6));
 		GameObject chunks = Node("MeshChunks", go.transform);
 		Model("Wing", Model("Body", chunks.transform, Box(2, 1, 4)).transform, Box(4, 0.2f, 1));
@@ -76,6 +76,9 @@ public static partial class Host
 		smoke.gameObject.AddComponent<ParticleSystemFreeze>().emit = true;
 		EntityController controller = go.AddComponent<EntityController>();
 		controller.maxSpeed = 20;
+		// Thrust of 8 to 10 holds the craft about maxSpeed against the drag, so the path turns
+		// with the nose.
+		go.GetComponent<Rigidbody>().drag = 0.4f;
 		controller.durability = 0.5f;
 		go.AddComponent<EntityFollowAiTarget>();
 		go.AddComponent<EntityPropelled>();
@@ -89,6 +92,9 @@ public static partial class Host
 	static GameObject Gunned(string name, bool missiles)
 	{
 		GameObject go = Craft(name);
+		// Heading down across the rocket's climb, the barrels with it.
+		go.transform.rotation = Quaternion.Euler(90, 0, 0);
+		go.GetComponent<Rigidbody>().drag = 1;
 		Model("Shield", go.transform, Box(8, 4, 8));
 		GameObject[] guns = new GameObject[2];
 		for (int i = 0; i < 2; i++)

@@ -88,8 +88,17 @@ public class BuildScene : MonoBehaviour
 		{
 			go.transform.position = position;
 			go.transform.rotation = chosen.prefab.transform.rotation;
-			if (go.GetComponent<Rigidbody>() != null)
-				go.GetComponent<Rigidbody>().velocity = Vector3.zero;
+			Rigidbody body = go.GetComponent<Rigidbody>();
+			if (body != null)
+			{
+				// As a new one starts: a craft at full speed along its heading, with the drag a
+				// kill took off.
+				EntityController controller = go.GetComponent<EntityController>();
+				body.velocity = controller != null ? go.transform.forward * controller.maxSpeed : Vector3.zero;
+				body.angularVelocity = Vector3.zero;
+				body.drag = chosen.prefab.GetComponent<Rigidbody>().drag;
+				body.angularDrag = chosen.prefab.GetComponent<Rigidbody>().angularDrag;
+			}
 			go.SetActive(true);
 		}
 		else

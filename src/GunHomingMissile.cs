@@ -70,6 +70,7 @@ public class GunHomingMissile : MonoBehaviour
 
 		GetComponent<Rigidbody>().velocity = Vector3.zero;
 		GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
+		GetComponentInChildren<FixedTimePs>().Restart();
 	}
 
 	private void Explode(Vector3 pos)

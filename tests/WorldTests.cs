@@ -65,7 +65,7 @@ public class WorldTests : Fresh
 		Rocket rocket = Pad(4, 600);
 		GameObject plane = Placed("Plane001");
 		Assert.NotNull(plane.transform.Find("HealthBar(Clone)"));
-		Assert.Equal(20, plane.GetComponent<Rigidbody>().velocity.magnitude, 1);
+		Assert.Equal(20, plane.GetComponent<Rigidbody>().velocity.magnitude, 0);
 		plane.transform.position = rocket.transform.position + new Vector3(10, 20, 0);
 		Host.Play(1, "Ui/InfoPopUp");
 
@@ -90,6 +90,18 @@ public class WorldTests : Fresh
 		Assert.Same(plane.transform.Find("MeshChunks"), chunk.parent);
 		Assert.False(plane.transform.Find("MeshChunks").gameObject.activeSelf);
 		Assert.True(plane.GetComponent<EntityController>().IsPrefabReady());
+	}
+
+	[Fact]
+	public void ACraftPlacedAgainStartsAtFullSpeed()
+	{
+		Pad(1, 600);
+		GameObject plane = Placed("Plane001");
+		plane.transform.position = Vector3.up * -1000;
+		EngineHost.Frame();
+		Assert.False(plane.activeSelf);
+		Assert.Same(plane, Placed("Plane001"));
+		Assert.Equal(20, plane.GetComponent<Rigidbody>().velocity.magnitude, 0);
 	}
 
 	[Fact]
@@ -126,18 +138,17 @@ public class WorldTests : Fresh
 	{
 		Rocket rocket = Pad(1, 2000);
 		GameObject ufo = Placed("Ufo001");
-		ufo.transform.position = rocket.transform.position + new Vector3(2, 0, -30);
-		ufo.transform.rotation = Quaternion.identity;
-		ufo.GetComponent<Rigidbody>().velocity = Vector3.zero;
+		// Coming down with its first barrel in the rocket's line.
+		ufo.transform.position = rocket.transform.position + new Vector3(2, 30, 0);
 		EngineHost.Frame();
 		GameObject bullet = Host.Find("/EnemyBullet");
 		Assert.NotNull(bullet);
 		Assert.True(Physics.GetIgnoreCollision(bullet.GetComponent<Collider>(), ufo.GetComponent<Collider>()));
-		Assert.True(bullet.GetComponent<Rigidbody>().velocity.z > 0);
+		Assert.True(bullet.GetComponent<Rigidbody>().velocity.y < 0);
 		Assert.NotNull(Host.Find("/GunShell"));
 
 		GameObject launcher = Placed("Ufo002");
-		launcher.transform.position = rocket.transform.position + new Vector3(0, 0, -40);
+		launcher.transform.position = rocket.transform.position + new Vector3(10, 40, 0);
 		Collider target = Host.Find<Collider>("Rocket/ItemCollider");
 		launcher.SendMessage("OnTriggerEnter", target);
 		EngineHost.Frame();
@@ -146,6 +157,7 @@ public class WorldTests : Fresh
 		float before = Vector3.Angle(missile.transform.forward, toRocket);
 		EngineHost.Seconds(2);
 		Assert.True(Vector3.Angle(missile.transform.forward, rocket.transform.position - missile.transform.position) < before);
+		Assert.True(missile.transform.Find("Trail").GetComponent<ParticleSystem>().time > 1);
 
 		Collider hull = Host.Find<Collider>("Rocket/Meshes/Hull");
 		Host.Hit(hull, missile.GetComponent<Collider>(), new Vector3(0, 0, -10));
@@ -262,11 +274,5 @@ public class WorldTests : Fresh
 		EngineHost.Frame();
 		Assert.Equal(0.25f, bar.transform.Find("Mesh/Adjuster").localScale.x);
 		Assert.Equal(bar.colors.Evaluate(0.25f), bar.transform.Find("Mesh/Adjuster/Bar").GetComponent<Renderer>().material.color);
-
-		GameObject missile = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Prefabs/Weapons/Missile"));
-		ParticleSystem trail = missile.transform.Find("Trail").GetComponent<ParticleSystem>();
-		missile.GetComponentInChildren<FixedTimePs>().Restart();
-		EngineHost.Frames(30);
-		Assert.Equal(0.5f, trail.time, 1);
 	}
 }
