@@ -94,10 +94,11 @@ public class BuildScene : MonoBehaviour
 				// As a new one starts: a craft at full speed along its heading, with the drag a
 				// kill took off.
 				EntityController controller = go.GetComponent<EntityController>();
+				Rigidbody original = chosen.prefab.GetComponent<Rigidbody>();
 				body.velocity = controller != null ? go.transform.forward * controller.maxSpeed : Vector3.zero;
 				body.angularVelocity = Vector3.zero;
-				body.drag = chosen.prefab.GetComponent<Rigidbody>().drag;
-				body.angularDrag = chosen.prefab.GetComponent<Rigidbody>().angularDrag;
+				body.drag = original.drag;
+				body.angularDrag = original.angularDrag;
 			}
 			go.SetActive(true);
 		}
