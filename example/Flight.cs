@@ -128,10 +128,8 @@ public static partial class Host
 			Pooled("Coin", 30), Pooled("Smoke000", 40), Pooled("Smoke001", 40)
 		};
 
-		GameObject ground = Node("Ground001", null, typeof(BoxCollider), typeof(Rigidbody));
+		GameObject ground = Node("Ground001", null, typeof(BoxCollider));
 		ground.GetComponent<BoxCollider>().size = new Vector3(1000, 1, 1000);
-		ground.GetComponent<Rigidbody>().useGravity = false;
-		ground.GetComponent<Rigidbody>().mass = 1000;
 
 		Game play = game.gameObject.AddComponent<Game>();
 		play.ambientLightCurve = AnimationCurve.Linear(0, 0.2f, 1, 1);

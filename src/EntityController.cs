@@ -253,9 +253,9 @@ public class EntityController : MonoBehaviour
 		if(destructible)	
 			entity.health = Mathf.Max(0.0f, entity.health - magnitude * durability);
 		
-		// Health at zero means a kill. A non-destructible entity keeps its health, so it is only
-		// killed if its health is already zero.
-		if(entity.health == 0.0f)
+		// Health at zero means a kill, once. A non-destructible entity keeps its health, so it is
+		// only killed if its health is already zero.
+		if(entity.health == 0.0f && entity.running)
 		{
 			transform.SendMessage("OnKilled", entity, SendMessageOptions.DontRequireReceiver);
 

@@ -16,8 +16,10 @@ public class Global : MonoBehaviour {
 		if (created)
 		{
 			// Duplicates come from reloading the scene holding this object; Destroy runs at the
-			// end of the frame, so the lookups below still run on the doomed copy.
+			// end of the frame, so the copy is hidden at once and never starts.
+			this.gameObject.SetActive(false);
 			Destroy(this.gameObject);
+			return;
 		}
 		else
 		{

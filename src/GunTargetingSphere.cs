@@ -56,14 +56,14 @@ public class GunTargetingSphere : GunTargetingBase
 
 	void OnTriggerEnter(Collider other)
 	{
-		// Only the latest entrant is kept, and any exit clears it, even if another collider is
-		// still inside.
+		// Only the latest entrant is kept, and only its exit clears it.
 		target = other;
 	}
 
 	void OnTriggerExit(Collider other)
 	{
-		target = null;
+		if (other == target)
+			target = null;
 	}
 	#endregion
 }

@@ -86,7 +86,9 @@ public class Pool : MonoBehaviour
 	{
 		foreach (var obj in removed)
 		{
-			obj.GetComponent<PoolItem>().ReturnToPool();
+			// Items that came back on their own are already in the pool.
+			if (!pool[obj.name].Contains(obj))
+				obj.GetComponent<PoolItem>().ReturnToPool();
 		}
 
 		removed.Clear();

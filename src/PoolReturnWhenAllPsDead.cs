@@ -39,6 +39,7 @@ public class PoolReturnWhenAllPsDead : MonoBehaviour, PoolItem.Listener
 	
 	public void OnReturnToPool()
 	{
+		dt = 0.0f;
 		gameObject.GetComponent<ParticleSystem>().Stop(true);
 	}
 }

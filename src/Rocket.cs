@@ -122,9 +122,12 @@ public class Rocket : MonoBehaviour
 		// per step.
 		speed *= 0.4f;
 		// Adds the other body's share of the relative velocity, weighted by its mass over the
-		// combined mass, so a heavier obstacle pushes the rocket harder. This dereferences
-		// collision.rigidbody, so the other collider must have a Rigidbody.
-		GetComponent<Rigidbody>().velocity += collision.rigidbody.mass * collision.relativeVelocity / (GetComponent<Rigidbody>().mass + collision.rigidbody.mass);
+		// combined mass, so a heavier obstacle pushes the rocket harder. A collider without a
+		// Rigidbody, such as the ground, doesn't move and gives no push.
+		if (collision.rigidbody != null)
+		{
+			GetComponent<Rigidbody>().velocity += collision.rigidbody.mass * collision.relativeVelocity / (GetComponent<Rigidbody>().mass + collision.rigidbody.mass);
+		}
 	}
 
 	public float GetHullHeight()

@@ -101,6 +101,9 @@ public class RocketControllerGamePlay : RocketController {
 
 			if (touchBoostId != 2989) {
 				rocket.turnBoostersOn();
+			} else if (Application.platform == RuntimePlatform.IPhonePlayer) {
+				// iOS: no touch is left on the boost half
+				rocket.turnBoostersOff();
 			}
 		} else if (Input.anyKey) {
 			if (Input.GetKey(KeyCode.Space)) {

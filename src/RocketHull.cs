@@ -33,9 +33,10 @@ public class RocketHull : MonoBehaviour {
 		// Coin
 		else if (other.name == "Coin") {
 			global.AudioMgr.PlaySound("Coin");
-			// flightResults is set only when "Ui/Results" exists; a coin picked up without it
-			// fails here.
-			flightResults.AddCoin();
+			// flightResults is set only when "Ui/Results" exists; without it the coin isn't counted.
+			if (flightResults != null) {
+				flightResults.AddCoin();
+			}
 
 			// Pooled coins go back to the pool; other coins are removed from the scene.
 			var poolItem = other.GetComponent<PoolItem>();

@@ -197,8 +197,7 @@ public class RocketPartEngine : RocketPartBase {
 	}
 
 	public void Resume() {
-		// Adding the current throttle to itself doubles it, clamped at 100, and restarts the fumes
-		// when fuel is present.
-		AdjustThrottle(throttle);
+		// Keeps the chosen throttle and restarts the fumes when fuel is present.
+		AdjustThrottle(0);
 	}
 }

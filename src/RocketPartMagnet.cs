@@ -43,13 +43,16 @@ public class RocketPartMagnet : RocketPartBase
             return;
         if (other.name.Equals("Fuel") && !rocket.IsFuelAvailable())
             return;
+        // Only the configured items are pulled.
+        float multiplier;
+        if (!multipliers.TryGetValue(other.name, out multiplier))
+            return;
         
         Vector3 direction = transform.position - other.transform.position;
         // Pull strength falls linearly from 1 at the magnet centre to 0 at the trigger radius; at
         // half the radius it is 0.5.
         float power = 1 - Mathf.Min(direction.magnitude / sphereCollider.radius, 1);
-        // Any collider in range whose name is not a key here throws KeyNotFoundException.
-        float force = power * multipliers[other.name];
+        float force = power * multiplier;
         other.GetComponent<Rigidbody>().AddForce(direction.normalized * force * Time.deltaTime, ForceMode.Impulse);
     }
 

@@ -14,4 +14,9 @@ public class SetupRTInCamera : MonoBehaviour {
         GetComponent<Camera>().targetTexture = RenderTexture.GetTemporary(width, height, (depthBuffer) ? 24 : 0);
         GetComponent<Camera>().targetTexture.filterMode = FilterMode.Point;
     }
+
+    void OnDestroy()
+    {
+        RenderTexture.ReleaseTemporary(GetComponent<Camera>().targetTexture);
+    }
 }

@@ -12,12 +12,11 @@ public class TwoValuesCurved : TwoValues
     }
 
     /// <summary>
-    /// Unlike the parameterless constructor, this leaves curve null when none is passed, and
-    /// GetValueAt then throws.
+    /// Without a curve, this takes the same straight one as the parameterless constructor.
     /// </summary>
     public TwoValuesCurved(float first, float second,  AnimationCurve curve = null) : base(first, second)
     {
-        this.curve = curve;
+        this.curve = curve ?? AnimationCurve.Linear(0, 0, 1, 1);
     }
     
     public float GetValueAt(float i)

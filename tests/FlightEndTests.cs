@@ -62,6 +62,8 @@ public class FlightEndTests : Fresh
 		pulled.transform.position = rocket.transform.position + Vector3.right * 5;
 		Host.Find("Rocket/Magnet").SendMessage("OnTriggerStay", pulled);
 		Assert.True(pulled.GetComponent<Rigidbody>().velocity.x < 0);
+		// Anything else in range is left alone.
+		Host.Find("Rocket/Magnet").SendMessage("OnTriggerStay", Host.Find<Collider>("Rocket/Meshes/Hull"));
 	}
 
 	[Fact]
@@ -108,6 +110,8 @@ public class FlightEndTests : Fresh
 		Host.Play(3, "Ui/InfoPopUp");
 		Assert.Equal(rocket.transform.position.x, camera.position.x, 3);
 		Assert.InRange(-camera.position.z, rocket.viewScope.min, rocket.GetMaxViewDistance());
+		// A scope made without a curve runs straight from min to max.
+		Assert.Equal(15, new TwoValuesCurved(10, 20).GetValueAt(0.5f));
 
 		// The vertical lead grows with the window level: 25 at level 4.
 		rocket.GetComponent<Rigidbody>().velocity = new Vector3(0, 200, 0);

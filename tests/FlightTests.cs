@@ -88,9 +88,14 @@ public class FlightTests : Fresh
 		Host.Play(0.1f, "Ui/InfoPopUp");
 		Assert.False(rocket.areBoostersEnabled());
 
+		EngineHost.SetPlatform(RuntimePlatform.IPhonePlayer);
 		EngineHost.SetTouches(new Vector2(100, 300));
 		Host.Play(0.1f, "Ui/InfoPopUp");
 		Assert.True(rocket.areBoostersEnabled());
+		// The boost touch let go while a shooting touch stays.
+		EngineHost.SetTouches(new Vector2(1000, 300));
+		Host.Play(0.1f, "Ui/InfoPopUp");
+		Assert.False(rocket.areBoostersEnabled());
 		foreach (RocketPartCanister nitro in Canisters("Generator"))
 			nitro.Burn(1000);
 		EngineHost.SetTouches();

@@ -62,7 +62,11 @@ public class MainMenuTests : Fresh
 		Host.Load("MainMenu");
 		Host.Tap("Ui Camera/Menu/Main/Laboratory");
 		Assert.Equal("Laboratory", EngineHost.LoadedLevel);
-		Host.Load("MainMenu");
+		Application.LoadLevel("MainMenu");
+		EngineHost.Frame();
+		// The copy the reload brings is out of sight before its first frame.
+		Assert.Single(Object.FindObjectsOfType<Global>());
+		EngineHost.Frame();
 		Assert.Same(global, Host.Find("Global"));
 		Assert.Equal(1, EngineHost.CountObjects("Global"));
 

@@ -151,6 +151,7 @@ public class WorldTests : Fresh
 		launcher.transform.position = rocket.transform.position + new Vector3(10, 40, 0);
 		Collider target = Host.Find<Collider>("Rocket/ItemCollider");
 		launcher.SendMessage("OnTriggerEnter", target);
+		launcher.SendMessage("OnTriggerExit", Host.Find<Collider>("Rocket/Meshes/Hull"));
 		EngineHost.Frame();
 		GameObject missile = Host.Find("/Missile");
 		Vector3 toRocket = rocket.transform.position - missile.transform.position;
@@ -178,6 +179,7 @@ public class WorldTests : Fresh
 		float intensity = sun.intensity;
 		Collider hull = Host.Find<Collider>("Rocket/Meshes/Hull");
 		Light engine = Host.Find("Rocket/Meshes/Engine").GetComponentInChildren<Light>();
+		rocket.AdjustThrottle(-50);
 		cloud.SendMessage("OnTriggerEnter", hull);
 		EngineHost.Frame();
 		Assert.Equal(90, rocket.health);
@@ -191,6 +193,7 @@ public class WorldTests : Fresh
 		EngineHost.Seconds(4.6f);
 		Assert.Equal(0, rocket.immobilizeTime);
 		Assert.True(engine.enabled);
+		Assert.Equal(50, rocket.GetThrottle());
 	}
 
 	[Fact]
@@ -226,6 +229,7 @@ public class WorldTests : Fresh
 		GameObject held = pool.Fetch("Coin");
 		pool.Recollect();
 		Assert.False(held.activeSelf);
+		Assert.NotSame(pool.Fetch("Coin"), pool.Fetch("Coin"));
 		shards = pool.Fetch("ShardsBurst");
 		EngineHost.Seconds(2.2f);
 		Assert.False(shards.activeSelf);
@@ -261,6 +265,9 @@ public class WorldTests : Fresh
 		Assert.Same(world.targetTexture, Host.Find<Camera>("CameraBackground").targetTexture);
 		Assert.Same(world.targetTexture, Host.Find<Renderer>("CameraMain/Screen").material.GetTexture("_MainTex"));
 		Assert.Equal(Screen.width / 2, ((RenderTexture)Host.Find<Camera>("CameraMain/CameraLight").targetTexture).width);
+		// A new flight gets back the texture the last one let go.
+		Host.Load("Loading");
+		Assert.Same(world.targetTexture, Host.Find<Camera>("CameraMain/CameraWorld").targetTexture);
 		RenderSettings.fog = true;
 		GameObject lightCamera = Host.Find("CameraMain/CameraLight");
 		lightCamera.SendMessage("OnPreRender");

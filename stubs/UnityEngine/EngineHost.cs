@@ -64,6 +64,8 @@ namespace UnityEngine
 			Input.mouseDownAt = Input.mouseUpAt = -1;
 			pressed = null;
 			Input.touchList = new Touch[0];
+			RenderTexture.released.Clear();
+			Application.platform = RuntimePlatform.LinuxPlayer;
 			Input.acceleration = Vector3.zero;
 			Time.timeScale = 1;
 			Time.fixedDeltaTime = 0.02f;
@@ -311,13 +313,19 @@ namespace UnityEngine
 				Component c = (Component)o;
 				if (c is MonoBehaviour b && b.awoken && b.enabled && c.gameObject.activeInHierarchy)
 					Invoke(b, "OnDisable", null);
+				if (c is MonoBehaviour m && m.awoken)
+					Invoke(m, "OnDestroy", null);
 				c.destroyed = true;
 				c.gameObject.components.Remove(c);
 				return;
 			}
 			foreach (MonoBehaviour b in Subtree(go))
+			{
 				if (b.awoken && b.enabled && b.gameObject.activeInHierarchy)
 					Invoke(b, "OnDisable", null);
+				if (b.awoken)
+					Invoke(b, "OnDestroy", null);
+			}
 			go.transform.SetParentRaw(null);
 			MarkDestroyed(go);
 		}
@@ -512,6 +520,11 @@ namespace UnityEngine
 		public static void SetTouches(params Vector2[] positions)
 		{
 			Input.touchList = positions.Select(p => new Touch { position = p }).ToArray();
+		}
+
+		public static void SetPlatform(RuntimePlatform platform)
+		{
+			Application.platform = platform;
 		}
 	}
 }

@@ -17,9 +17,22 @@ namespace UnityEngine
 	{
 		public int width, height, depth;
 
+		internal static List<RenderTexture> released = new List<RenderTexture>();
+
+		// A released temporary is handed out again for the same size.
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer)
 		{
-			return new RenderTexture { width = width, height = height, depth = depthBuffer };
+			RenderTexture free = released.Find(t => t.width == width && t.height == height && t.depth == depthBuffer);
+			if (free == null)
+				return new RenderTexture { width = width, height = height, depth = depthBuffer };
+			released.Remove(free);
+			return free;
+		}
+
+		public static void ReleaseTemporary(RenderTexture temp)
+		{
+			if (temp != null)
+				released.Add(temp);
 		}
 	}
 

@@ -84,7 +84,7 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+		public static RuntimePlatform platform { get; internal set; }
 
 		public static void LoadLevel(string name)
 		{
