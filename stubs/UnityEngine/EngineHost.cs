@@ -311,10 +311,12 @@ namespace UnityEngine
 			if (go == null)
 			{
 				Component c = (Component)o;
-				if (c is MonoBehaviour b && b.awoken && b.enabled && c.gameObject.activeInHierarchy)
-					Invoke(b, "OnDisable", null);
-				if (c is MonoBehaviour m && m.awoken)
-					Invoke(m, "OnDestroy", null);
+				if (c is MonoBehaviour b && b.awoken)
+				{
+					if (b.enabled && c.gameObject.activeInHierarchy)
+						Invoke(b, "OnDisable", null);
+					Invoke(b, "OnDestroy", null);
+				}
 				c.destroyed = true;
 				c.gameObject.components.Remove(c);
 				return;
