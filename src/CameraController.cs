@@ -97,7 +97,7 @@ public class CameraController : MonoBehaviour {
 
 		float yVelocity = player.GetComponent<Rigidbody>().velocity.y;
 		// Vertical lead grows with upgradeWindow: 5 at 0 and up to 40 at 7.
-		float maxYOffsetVelocity = Mathf.Lerp(5,40,player.GetComponent<Rocket>().controller.upgradeWindow / 7f);
+		float maxYOffsetVelocity = Mathf.Lerp(5,40,player.GetComponent<Rocket>().controller.upgradeWindow / (float)Rocket.MaxLevel);
 		yVelocity = Mathf.Max(-maxYOffsetVelocity, Mathf.Min(yVelocity, maxYOffsetVelocity));
 
 		posOffsetY = Mathf.Lerp(posOffsetY, yVelocity,0.02f);

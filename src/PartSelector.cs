@@ -38,7 +38,7 @@ public class PartSelector : MonoBehaviour
 			else
 			{
 				Global global = GameObject.Find("Global").GetComponent<Global>();
-				bool notMaxLevel = global.UserData.RocketUpgrade.PartLevel[PartUpgrade.CurrentSelection] < 7;
+				bool notMaxLevel = global.UserData.RocketUpgrade.PartLevel[PartUpgrade.CurrentSelection] < Rocket.MaxLevel;
 				
 				percent.gameObject.SetActive(notMaxLevel && value);
 				if(notMaxLevel && value)

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class Rocket : MonoBehaviour
 {
-	public const int PartsCount = 7;
+	public const int MaxLevel = 7;
 	public TwoValuesCurved hullStrengthScope;
 	public TwoValuesCurved viewScope;
 	public TwoValuesCurved burnScope;
@@ -384,7 +384,7 @@ public class Rocket : MonoBehaviour
 			float value = global.UserData.RocketUpgrade.BindingLevel[go.name];
 			// Binding level 0..7 maps to durability 0..0.99, e.g. level 7 -> 0.99, level 3.5 ->
 			// 0.495; it never reaches 1.
-			float durability = Mathf.Lerp(0f, 0.99f, value / 7f);
+			float durability = Mathf.Lerp(0f, 0.99f, value / MaxLevel);
 			rp.durability = durability;
 		}
 
@@ -512,12 +512,12 @@ public class Rocket : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Maps upgrade level 1..PartsCount onto 0..1 for the curves, e.g. level 1 -&gt; 0, level 4
+	/// Maps upgrade level 1..MaxLevel onto 0..1 for the curves, e.g. level 1 -&gt; 0, level 4
 	/// -&gt; 3/6 = 0.5, level 7 -&gt; 1.
 	/// </summary>
 	float GetRescaledUpgradeFactor(float upgrade)
 	{
-		return (upgrade - 1f) / (PartsCount - 1f);
+		return (upgrade - 1f) / (MaxLevel - 1f);
 	}
 
 	string GetPartLostString(GameObject part)

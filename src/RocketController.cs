@@ -2,24 +2,24 @@ using UnityEngine;
 
 public abstract class RocketController : MonoBehaviour
 {
-	const int PartsCount = 7;
+	const int MaxLevel = 7;
 
 	public bool fetchFromUserData;
 	public abstract void Setup(Rocket rocket);
 
 	/// <summary>
-	/// Levels run 1..PartsCount, matching Rocket.GetRescaledUpgradeFactor, which maps level 1 to 0
+	/// Levels run 1..MaxLevel, matching Rocket.GetRescaledUpgradeFactor, which maps level 1 to 0
 	/// and level 7 to 1.
 	/// </summary>
-	[Range(1, PartsCount)] public int hull = 1;
-	[Range(1, PartsCount)] public int window = 1;
-	[Range(1, PartsCount)] public int engine = 1;
-	[Range(1, PartsCount)] public int fuelTank = 1;
-	[Range(1, PartsCount)] public int generator = 1;
-	[Range(1, PartsCount)] public int wing = 1;
-	[Range(1, PartsCount)] public int booster = 1;
-	[Range(1, PartsCount)] public int ammo = 1;
-	[Range(1, PartsCount)] public int gun = 1;
+	[Range(1, MaxLevel)] public int hull = 1;
+	[Range(1, MaxLevel)] public int window = 1;
+	[Range(1, MaxLevel)] public int engine = 1;
+	[Range(1, MaxLevel)] public int fuelTank = 1;
+	[Range(1, MaxLevel)] public int generator = 1;
+	[Range(1, MaxLevel)] public int wing = 1;
+	[Range(1, MaxLevel)] public int booster = 1;
+	[Range(1, MaxLevel)] public int ammo = 1;
+	[Range(1, MaxLevel)] public int gun = 1;
 
 	public int upgradeHull { get { return hull; } }
 	public int upgradeWindow { get { return window; } }

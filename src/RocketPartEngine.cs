@@ -24,7 +24,7 @@ public class RocketPartEngine : RocketPartBase {
 
 		// Upgrade level 7 gives the full fumes and light; level 0 gives 40% of fumes and 20% of
 		// light.
-		float controlUpgrade = rocket.controller.upgradeEngine / 7f;
+		float controlUpgrade = rocket.controller.upgradeEngine / (float)Rocket.MaxLevel;
 
 		for (int i = 0; i < fumes.Length; i++) {
 			float origSpeed = fumes[i].startSpeed;

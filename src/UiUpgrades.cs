@@ -28,10 +28,10 @@ public class UiUpgrades : MonoBehaviour {
         else
 	    {
 	        // Level 7 is the top; part upgrades are shown only below it.
-	        bool isPartNotMax = global.UserData.RocketUpgrade.PartLevel[selection] < 7;
+	        bool isPartNotMax = global.UserData.RocketUpgrade.PartLevel[selection] < Rocket.MaxLevel;
 	        // Window and Hull count as having no binding upgrade, so those keys are never looked
 	        // up in BindingLevel.
-	        bool isBindingNotMax = (selection.Equals("Window") || selection.Equals("Hull")) || global.UserData.RocketUpgrade.BindingLevel[selection] == 7;
+	        bool isBindingNotMax = (selection.Equals("Window") || selection.Equals("Hull")) || global.UserData.RocketUpgrade.BindingLevel[selection] == Rocket.MaxLevel;
 	        upgradePart.SetActive(isPartNotMax);
             upgradeBindings.SetActive(!isBindingNotMax);
 	        // Refresh runs only on buttons that stay visible.

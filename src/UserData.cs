@@ -182,7 +182,7 @@ public class UserData : MonoBehaviour {
 		
 		public bool SpendMoneyOnPart(string part, int coinsAmount) {
 			// At level 7 nothing is charged and false is returned.
-			if (partLevel[part] == 7) return false;
+			if (partLevel[part] == Rocket.MaxLevel) return false;
 			UserData userData = GameObject.Find("Global").GetComponent<Global>().UserData;
 			// Payment is capped at the coins the player holds, so the coin count is never driven
 			// below zero here.
@@ -203,7 +203,7 @@ public class UserData : MonoBehaviour {
 		}
 		
 		public bool SpendMoneyOnBinding(string part, int coinsAmount) {
-			if (bindingLevel[part] == 7) return false;
+			if (bindingLevel[part] == Rocket.MaxLevel) return false;
 			UserData userData = GameObject.Find("Global").GetComponent<Global>().UserData;
 			coinsAmount = Mathf.Min(coinsAmount, userData.Coins);
 			userData.Coins -= coinsAmount;
@@ -221,7 +221,7 @@ public class UserData : MonoBehaviour {
 		}
 		
 		private bool UpgradePart(string part) {
-			if (partLevel[part] < 7) {
+			if (partLevel[part] < Rocket.MaxLevel) {
 				partLevel[part]++;
 				
 				// Hull reaching 3 or 4 sets the linked parts to that same level, replacing
@@ -244,7 +244,7 @@ public class UserData : MonoBehaviour {
 		}
 		
 		private bool UpgradeBinding(string part) {
-			if (bindingLevel[part] < 7) {
+			if (bindingLevel[part] < Rocket.MaxLevel) {
 				bindingLevel[part]++;
 				return true;
 			} else {
