@@ -37,9 +37,9 @@ public class Gun : MonoBehaviour
 
 		// The BarrelBacked child only marks the recoil end position and is removed once that
 		// position is read.
-		var healthBarTransform = transform.Find("BarrelBacked");
-		this.vBarrelBacked = healthBarTransform.localPosition;
-		Destroy(healthBarTransform.gameObject);
+		var barrelBacked = transform.Find("BarrelBacked");
+		this.vBarrelBacked = barrelBacked.localPosition;
+		Destroy(barrelBacked.gameObject);
 
 		this.tSpawnPoint = transform.FindChild("Barrel/SpawnPoint");
 	}

@@ -225,8 +225,8 @@ public class Rocket : MonoBehaviour
 		// Fuel Tank.
 		for (int i = 0; i < fuelTank.Count; i++)
 		{
-			RocketPartCanister rbb = fuelTank[i].GetComponent<RocketPartCanister>();
-			rbb.Reset(fuelTankScope.GetValueAt(GetRescaledUpgradeFactor(controller.upgradeFuelTank)));
+			RocketPartCanister rpc = fuelTank[i].GetComponent<RocketPartCanister>();
+			rpc.Reset(fuelTankScope.GetValueAt(GetRescaledUpgradeFactor(controller.upgradeFuelTank)));
 		}
 
 		// Generator.
@@ -234,8 +234,8 @@ public class Rocket : MonoBehaviour
 		{
 			for (int i = 0; i < generator.Count; i++)
 			{
-				RocketPartCanister rbb = generator[i].GetComponent<RocketPartCanister>();
-				rbb.Reset(generatorScope.GetValueAt(GetRescaledUpgradeFactor(controller.upgradeGenerator)));
+				RocketPartCanister rpc = generator[i].GetComponent<RocketPartCanister>();
+				rpc.Reset(generatorScope.GetValueAt(GetRescaledUpgradeFactor(controller.upgradeGenerator)));
 			}
 		}
 
@@ -244,8 +244,8 @@ public class Rocket : MonoBehaviour
 		{
 			for (int i = 0; i < ammo.Count; i++)
 			{
-				RocketPartCanister rbb = ammo[i].GetComponent<RocketPartCanister>();
-				rbb.Reset(ammoAmountScope.GetValueAt(GetRescaledUpgradeFactor(controller.upgradeAmmo)));
+				RocketPartCanister rpc = ammo[i].GetComponent<RocketPartCanister>();
+				rpc.Reset(ammoAmountScope.GetValueAt(GetRescaledUpgradeFactor(controller.upgradeAmmo)));
 			}
 		}
 

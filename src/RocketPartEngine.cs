@@ -148,8 +148,8 @@ public class RocketPartEngine : RocketPartBase {
 		// frame.
 		if (light.enabled) {
 			Stop();
-			var hideInfoPopUp = GameObject.Find("Ui/InfoPopUp").GetComponent<ComboHit>();
-			hideInfoPopUp.QueuedPopUp("Out of fuel!");
+			var infoPopUp = GameObject.Find("Ui/InfoPopUp").GetComponent<ComboHit>();
+			infoPopUp.QueuedPopUp("Out of fuel!");
 		}
 
 		return false;

@@ -71,10 +71,10 @@ public class RocketPartLight : RocketPartBase {
         Transform meshes = gRocket.transform.Find("Meshes");
         for (var i = 0; i < meshes.childCount; ++i)
         {
-            GameObject meTransform = meshes.GetChild(i).gameObject;
-            if (meTransform.name == "Generator")
+            GameObject child = meshes.GetChild(i).gameObject;
+            if (child.name == "Generator")
                 {
-                    RocketPartCanister generator = meTransform.transform.GetComponent<RocketPartCanister>();
+                    RocketPartCanister generator = child.transform.GetComponent<RocketPartCanister>();
                     if (generator.IsEmpty())
                         continue;
                     // The amount burned scales with frame time, so burnValue is a rate per second.

@@ -31,9 +31,9 @@ public class UiUpgrades : MonoBehaviour {
 	        bool isPartNotMax = global.UserData.RocketUpgrade.PartLevel[selection] < Rocket.MaxLevel;
 	        // Window and Hull count as having no binding upgrade, so those keys are never looked
 	        // up in BindingLevel.
-	        bool isBindingNotMax = (selection.Equals("Window") || selection.Equals("Hull")) || global.UserData.RocketUpgrade.BindingLevel[selection] == Rocket.MaxLevel;
+	        bool isBindingMax = (selection.Equals("Window") || selection.Equals("Hull")) || global.UserData.RocketUpgrade.BindingLevel[selection] == Rocket.MaxLevel;
 	        upgradePart.SetActive(isPartNotMax);
-            upgradeBindings.SetActive(!isBindingNotMax);
+            upgradeBindings.SetActive(!isBindingMax);
 	        // Refresh runs only on buttons that stay visible.
 	        if (upgradePart.activeSelf)
 	        {
