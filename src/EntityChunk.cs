@@ -24,7 +24,7 @@ public class EntityChunk : MonoBehaviour {
 			prefab.GetComponent<EntityController>().RecoverInPart(this);
             Transform smokeFire = transform.Find("SmokeAndFire");
             if(smokeFire != null)
-                smokeFire.transform.parent = null;
+                smokeFire.parent = null;
 		}
 	}
 }

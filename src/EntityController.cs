@@ -86,7 +86,7 @@ public class EntityController : MonoBehaviour
 			if(shield)
 			{
 				origShieldColor = shield.GetComponent<Renderer>().material.color;
-				origShieldScale = shield.transform.localScale;
+				origShieldScale = shield.localScale;
 			}
 
 			// Look for prefab
@@ -98,8 +98,7 @@ public class EntityController : MonoBehaviour
 				prefab.gameObject.SetActive(true);
 				// The count includes the MeshChunks node itself, which matches PrepareInParts also
 				// registering that node; IsPrefabReady relies on the two agreeing.
-				int count = prefab.GetComponentsInChildren<Transform>().Length;
-				chunksCount = count;
+				chunksCount = prefab.GetComponentsInChildren<Transform>().Length;
 				
 				PrepareInParts(prefab);
 
@@ -191,7 +190,7 @@ public class EntityController : MonoBehaviour
 		}
 
 		// Health bar
-		healthBarSwitch.SetActive(transform.position.z - player.position.z < 25 ? true : false);
+		healthBarSwitch.SetActive(transform.position.z - player.position.z < 25);
 	}
 	
 	/// <summary>
@@ -208,7 +207,7 @@ public class EntityController : MonoBehaviour
 			Color col = origShieldColor;
 			col.a = Mathf.Lerp(origShieldColor.a, origShieldColor.a + 0.5f, shieldActiveTimer / 0.5f);
 			shield.GetComponent<Renderer>().material.color = col;
-			shield.transform.localScale = Vector3.Lerp(origShieldScale, origShieldScale * 1.1f, shieldActiveTimer / 0.5f);
+			shield.localScale = Vector3.Lerp(origShieldScale, origShieldScale * 1.1f, shieldActiveTimer / 0.5f);
 		}
 	}
 	
@@ -382,7 +381,7 @@ public class EntityController : MonoBehaviour
 		if(shield != null)
 		{
 			// Shows the shield only while it has charge left.
-			shield.gameObject.SetActive(entity.shield != 0 ? true : false);
+			shield.gameObject.SetActive(entity.shield != 0);
 		}
 	}
 	
@@ -427,9 +426,8 @@ public class EntityController : MonoBehaviour
 
 	public bool isFalling()
 	{
-		bool bGravity = true;
 		return GetComponent<Rigidbody>() != null &&
-				GetComponent<Rigidbody>().useGravity == bGravity;
+				GetComponent<Rigidbody>().useGravity;
 	}
 
 	public void OnEntityCreated(Entity entity)

@@ -35,7 +35,7 @@ public class FlightResults : MonoBehaviour
 		global = GameObject.Find("Global").GetComponent<Global>();
 		infoPopUp = transform.parent.FindChild("InfoPopUp").GetComponent<ComboHit>();
 		// On the first launch no record pop-up is shown; newRecord starts true.
-		newRecord = global.UserData. LaunchNumber == 1;
+		newRecord = global.UserData.LaunchNumber == 1;
 		summary = transform.FindChild("Summary").gameObject;
 		summary.SetActive(false);
 	}
@@ -75,7 +75,7 @@ public class FlightResults : MonoBehaviour
 				global.AudioMgr.PlaySound(PopUpSound);
 				RefreshCoinsAwarded(GetDistance() / 1000 + coins);
 
-				infoPopUp.QueuedPopUp(string.Format("Collected\n{0} coins", coins.ToString()));
+				infoPopUp.QueuedPopUp(string.Format("Collected\n{0} coins", coins));
 				resultState = (comboHit != 0 && comboHit != 1 ? Result.ComboHit : Result.Summary);
 			}
 			break;	

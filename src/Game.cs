@@ -43,7 +43,7 @@ public class Game : MonoBehaviour {
 
 		this.origIntensity = directionalLight.intensity;
 
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 	}
 
 	private void Start()

@@ -34,7 +34,7 @@ public class Global : MonoBehaviour {
 
 	private void Start()
 	{
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
 		Analytics.StartSession();
 		Analytics.LogScreen("com.sollerex.rocketcraze3d");

@@ -111,7 +111,7 @@ public class Gun : MonoBehaviour
 
 		if (homingMissile != null)
 		{
-			homingMissile.Reset((targeting.GetTarget() != null) ? targeting.GetTarget().transform : null);
+			homingMissile.Reset(targeting.GetTarget());
 		}
 
 		if (this.sound != null)

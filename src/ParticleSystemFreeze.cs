@@ -13,7 +13,7 @@ public class ParticleSystemFreeze : MonoBehaviour
 		set
 		{
 			randomValue = value;
-			randomFromTo = value ? new TwoValues(0.0f, (float)UnityEngine.Random.Range(1000, 10000)) : new TwoValues();
+			randomFromTo = value ? new TwoValues(0.0f, UnityEngine.Random.Range(1000, maxRandomValue)) : new TwoValues();
 		}
 	}
 	public static int maxRandomValue = 10000;

@@ -13,8 +13,8 @@ public class RadarAntennaController : MonoBehaviour
 	{
 		waveTime = Random.Range(1.0f, 2.0f);
 		multiplier = Random.Range(0.2f, 0.8f);
-		dish = transform.FindChild("Mesh/Dish").transform;
-		wave = dish.FindChild("Wave").transform;
+		dish = transform.FindChild("Mesh/Dish");
+		wave = dish.FindChild("Wave");
 		
 		wave.GetComponent<Renderer>().material.renderQueue--;
 	}

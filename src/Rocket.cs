@@ -144,7 +144,7 @@ public class Rocket : MonoBehaviour
 	{
 		if (tMeshes != null)
 		{
-			Destroy(tMeshes.gameObject);
+			Destroy(tMeshes);
 		}
 
 		tMeshes = new GameObject("Meshes");
@@ -269,14 +269,14 @@ public class Rocket : MonoBehaviour
 			for (int i = 0; i < gun.Count; i++)
 			{
 				Transform axis = gun[i].transform.FindChild("Barrel/SpawnPoint");
-				p += axis.transform.position;
+				p += axis.position;
 
 				// Override blast mesh material only for gun blasts.
 				gun[i].transform.FindChild("Barrel/Blast").GetComponent<Renderer>().material = Resources.Load<Material>("Materials/RocketGunBlast");
 			}
 			// Offsets the gun light by the average spawn point of all barrels; gun must not be
 			// empty, or this divides by zero.
-			tGunLight.transform.position += p / (float)gun.Count;
+			tGunLight.position += p / gun.Count;
 		}
 
 		// Booster.
@@ -350,8 +350,8 @@ public class Rocket : MonoBehaviour
 			go.transform.parent = tMeshes.transform;
 			// The slot's world pose in the model asset is used as the local pose under tMeshes, so
 			// slots are placed relative to the rocket.
-			go.transform.localPosition = tChild.transform.position;
-			go.transform.localRotation = tChild.transform.rotation;
+			go.transform.localPosition = tChild.position;
+			go.transform.localRotation = tChild.rotation;
 			l.Add(go);
 		}
 

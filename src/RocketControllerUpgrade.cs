@@ -25,7 +25,7 @@ public class RocketControllerUpgrade : RocketController {
 		this.rocket = rocket;
 
 		rocket.RefreshMesh();
-		((RocketControllerUpgrade)rocket.controller).PositionMesh();
+		PositionMesh();
 
 		// The shop rocket is display only, so flight, pickup and physics objects are removed.
 		Destroy(transform.parent.FindChild("AiTarget").gameObject);
@@ -66,7 +66,7 @@ public class RocketControllerUpgrade : RocketController {
 
 	public void PositionMesh() {
 		// Sets the meshes above the platform by half the hull height plus the engine height.
-		rocket.tMeshes.transform.localPosition = rocket.transform.FindChild("PlatformBase").transform.localPosition + Vector3.up * (rocket.GetHullHeight() / 2 + rocket.GetEngineHeight());
+		rocket.tMeshes.transform.localPosition = rocket.transform.FindChild("PlatformBase").localPosition + Vector3.up * (rocket.GetHullHeight() / 2 + rocket.GetEngineHeight());
 	}
 
 	private void Update() {

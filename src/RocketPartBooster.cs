@@ -33,8 +33,8 @@ public class RocketPartBooster : RocketPartBase {
 		shutdownColor = new Color(origColor.r, origColor.g, origColor.b, 0);
 
 		// Prepare sound
-		engineSound = (AudioClip)Resources.Load(string.Format("Audio/Sounds/Booster007"), typeof(AudioClip));
-		engineShutdownSound = (AudioClip)Resources.Load(string.Format("Audio/Sounds/Booster007Shutdown"), typeof(AudioClip));
+		engineSound = (AudioClip)Resources.Load("Audio/Sounds/Booster007", typeof(AudioClip));
+		engineShutdownSound = (AudioClip)Resources.Load("Audio/Sounds/Booster007Shutdown", typeof(AudioClip));
 		audio = gameObject.AddComponent<AudioSource>();
 		audio.volume = 0.2f;
 		audio.loop = true;

@@ -34,12 +34,12 @@ public class RocketPartGun : RocketPartBase {
 
 	private void Start() {
 		global = GameObject.Find("Global").GetComponent<Global>();
-		tBarrel = transform.Find("Barrel").transform;
-		tBarrelBacked = transform.Find("BarrelBacked").transform;
-		tSpawnPoint = transform.FindChild("Barrel/SpawnPoint").transform;
-		tBlast = transform.FindChild("Barrel/Blast").transform;
-		tAimCross = gRocket.transform.Find("AimCross").transform;
-		tLight = gRocket.transform.FindChild("Lights/Gun").transform;
+		tBarrel = transform.Find("Barrel");
+		tBarrelBacked = transform.Find("BarrelBacked");
+		tSpawnPoint = transform.FindChild("Barrel/SpawnPoint");
+		tBlast = transform.FindChild("Barrel/Blast");
+		tAimCross = gRocket.transform.Find("AimCross");
+		tLight = gRocket.transform.FindChild("Lights/Gun");
 
 		vBarrelReady = tBarrel.localPosition;
 		vBarrelBacked = tBarrelBacked.localPosition;

@@ -8,7 +8,7 @@ public class RocketPartHeat : RocketPartBase {
         gameObject.layer = LayerMask.NameToLayer("TransparentFX");
 
         // Replace effect material
-        GetComponent<Renderer>().material = Resources.Load<Material>(string.Format("Materials/Heat"));
+        GetComponent<Renderer>().material = Resources.Load<Material>("Materials/Heat");
 
         // Remember original color and make it invisible
         origColor = GetComponent<Renderer>().material.color;

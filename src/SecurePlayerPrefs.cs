@@ -157,7 +157,7 @@ public static class SecurePlayerPrefs
             
             var value = PlayerPrefs.GetString(key);
             string output;
-            des.TryDecrypt(value.ToString(), password, out output);
+            des.TryDecrypt(value, password, out output);
             return output;
         }
         // A missing key gives an empty string rather than null.
@@ -198,8 +198,7 @@ public static class SecurePlayerPrefs
     public static bool HasKey(string key)
     {
         key = GenerateMD5(key);
-        var result = PlayerPrefs.HasKey(key);
-        return result;
+        return PlayerPrefs.HasKey(key);
     }
 
     /// <summary>
@@ -209,8 +208,8 @@ public static class SecurePlayerPrefs
     /// <returns></returns>
     private static string GenerateMD5(string text)
     {
-        MD5 Hasher = MD5.Create();
-        byte[] hash = Hasher.ComputeHash(Encoding.UTF8.GetBytes(text));
+        MD5 hasher = MD5.Create();
+        byte[] hash = hasher.ComputeHash(Encoding.UTF8.GetBytes(text));
         StringBuilder output = new StringBuilder();
         for (int i = 0; i < hash.Length; i++)
             output.Append(hash[i].ToString("X2"));

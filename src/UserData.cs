@@ -66,7 +66,7 @@ public class UserData : MonoBehaviour {
 		set {
 			// The getter truncates toward zero, so the value read back is the whole part of the
 			// stored float. Counts above 16,777,216 cannot all be held exactly in a float.
-			recordDistance = (float)value + CloseToZero;
+			recordDistance = value + CloseToZero;
 		}
 	}
 	
@@ -75,7 +75,7 @@ public class UserData : MonoBehaviour {
 			return (int)coins;
 		}
 		set {
-			coins = (float)value + CloseToZero;
+			coins = value + CloseToZero;
 		}
 	}
 	
@@ -84,7 +84,7 @@ public class UserData : MonoBehaviour {
 			return (int)launchNumber;
 		}
 		set {
-			launchNumber = (float)value + CloseToZero;
+			launchNumber = value + CloseToZero;
 		}
 	}
 	
